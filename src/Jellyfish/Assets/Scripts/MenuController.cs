@@ -1,0 +1,17 @@
+using UnityEngine;
+
+[System.Serializable]
+public class MenuController : MonoBehaviour 
+{
+	public GameObject newGameScript;
+	
+	public virtual void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.Space))
+		{
+			newGameScript.SetActive(true);
+			((NewGameController)newGameScript.GetComponent(typeof(NewGameController))).NewGame();
+			gameObject.SetActive(false);
+		}
+	}
+}

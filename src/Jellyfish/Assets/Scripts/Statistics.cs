@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Statistics
+{
+	public int statHealth;
+	public Material statColor;
+}

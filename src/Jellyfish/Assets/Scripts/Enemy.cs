@@ -108,7 +108,12 @@ public partial class Enemy : MonoBehaviour
         }
     }
 
-	
+    public virtual void Kill(int value)
+    {
+        Object.Instantiate(StepHandler.script.@ref.DeathParticles, transform.position, Quaternion.identity);
+        StepHandler.script.@ref.Score_level ++;
+        Object.Destroy(gameObject);
+    }
     
     public virtual void AttackOffset(Vector3 towards)
     {

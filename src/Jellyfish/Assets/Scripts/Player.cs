@@ -67,6 +67,13 @@ public partial class Player : MonoBehaviour
 			Kill(value);
     }
     
+    public virtual void Kill(int value)
+    {
+        Object.Instantiate(StepHandler.script.@ref.DeathParticles, transform.position, Quaternion.identity);
+        gameObject.SetActive(false);
+        StepHandler.EndGame(false);
+    }
+    
     public virtual void AttackOffset(Vector3 towards)
     {
         if (towards.x - 0.5f > lastPosition.x)

@@ -15,7 +15,7 @@ namespace UnityEngine
 		// one frame of the player loop: physics, Start and Update, OnGUI, then what waits for the end of the frame
 		public static void Frame(float deltaTime, KeyCode key)
 		{
-			EndOfFrame();
+			EndOfFrame(); // a level asked for outside a frame, such as the first one
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
 			Input.down = key;

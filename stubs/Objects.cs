@@ -183,6 +183,7 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material;
+		public Material sharedMaterial { get { return material; } }
 	}
 
 	public class Collider : Component { public bool isTrigger; }

@@ -121,6 +121,11 @@ public class GameTests
 		Frame(Inward());
 		Assert.Equal(0, jelly.AIRandom);
 		Assert.Equal(7, jelly.stat.statHealth);
+
+		PlaceHero(At(0, 0), "green", 5);
+		Jelly(At(2, 2), "blue", 9);
+		Frame(seconds: 1.1f);
+		Assert.True(Vector3.Distance(jelly.transform.position, At(0, 0)) < 2.5f);
 	}
 
 	[Fact]

@@ -50,16 +50,16 @@ public partial class Enemy : MonoBehaviour
             && (Random.Range(0.0f, 1.0f) <= 0.5f * AIRandom))
         {
             if (targetLocation.x > transform.position.x)
-                stepLocation = new Vector2(-1,0);
-            if (targetLocation.x <= transform.position.x)
                 stepLocation = new Vector2(1,0);
+            if (targetLocation.x <= transform.position.x)
+                stepLocation = new Vector2(-1,0);
         }
         else if (Vector3.Distance(transform.position, targetLocation) < 5)
         {
             if (targetLocation.z > transform.position.z)
-                stepLocation = new Vector2(0,-1);
-            if (targetLocation.z <= transform.position.z)
                 stepLocation = new Vector2(0,1);
+            if (targetLocation.z <= transform.position.z)
+                stepLocation = new Vector2(0,-1);
         }
         else if (Random.Range(0.0f, 1.0f) <= 0.5f)
         {

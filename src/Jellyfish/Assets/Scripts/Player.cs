@@ -38,7 +38,7 @@ public partial class Player : MonoBehaviour
         lastPosition = Vector3.Lerp(lastPosition, transform.position, 7.5f * Time.deltaTime);
         transform.Find ("mesh_jelly").position = lastPosition;
 		
-	    if (skin.material != stat.statColor)
+	    if (skin.sharedMaterial != stat.statColor)
 	    	skin.material = stat.statColor;
     }
     

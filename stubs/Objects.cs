@@ -1,5 +1,4 @@
 // Stand-in for Unity 4's engine (UnityEngine), which can't be had here: the objects, components and scene.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -68,7 +67,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() where T : Component { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
 
 		public void SetActive(bool value)
 		{
@@ -123,7 +121,6 @@ namespace UnityEngine
 		public new string name { get { return gameObject.name; } }
 		public string tag { get { return gameObject.tag; } }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 
 		// a [Serializable] plain-class field is copied for the clone, not shared
 		internal Component Copy(GameObject owner)

@@ -142,7 +142,7 @@ public class StepHandler : MonoBehaviour {
 
 			GameObject throne = null;
 			throne = (GameObject)Object.Instantiate(@ref.Throne, new Vector3(0,0,0), Quaternion.identity);
-			(throne.GetComponent<ThroneController>() as ThroneController).king = king;
+			throne.GetComponent<ThroneController>().king = king;
 
 			//destroy stairs and replace with floor
 			GameObject ftile = (GameObject)Object.Instantiate(@ref.FloorTile, stairsDown.transform.position, Quaternion.identity);
@@ -214,7 +214,7 @@ public class StepHandler : MonoBehaviour {
 		if(goHit.GetComponent<ID>().type + "" == "Tile")
 		{
 			//Tile movements
-			Tile tile = (Tile)goHit.GetComponent<Tile>();
+			Tile tile = goHit.GetComponent<Tile>();
 			if(tile.type + "" == "StairsDown") {
 				if(characterType == IDs.Player) GenerateLevel();
 				else character.transform.position = targetPosition;
@@ -230,8 +230,8 @@ public class StepHandler : MonoBehaviour {
 				if(canMove == true) character.transform.position = targetPosition;
 			}
 		}
-		else if(goHit.GetComponent<ID>().type + "" == "Enemy" && characterType == IDs.Player) ProcessAttack(true, (Player)character.GetComponent<Player>(), (Enemy)goHit.GetComponent<Enemy>());
-		else if(goHit.GetComponent<ID>().type + "" == "Player" && characterType == IDs.Enemy) ProcessAttack(false, (Player)goHit.GetComponent<Player>(), (Enemy)character.GetComponent<Enemy>());
+		else if(goHit.GetComponent<ID>().type + "" == "Enemy" && characterType == IDs.Player) ProcessAttack(true, character.GetComponent<Player>(), goHit.GetComponent<Enemy>());
+		else if(goHit.GetComponent<ID>().type + "" == "Player" && characterType == IDs.Enemy) ProcessAttack(false, goHit.GetComponent<Player>(), character.GetComponent<Enemy>());
 
 	}
 	
@@ -276,16 +276,16 @@ public class StepHandler : MonoBehaviour {
 			damageDealt = 2;
 		
 		if(damageDealt == 1) {
-			if(goDefender.GetComponent<Player>() as Player) goDefender.GetComponent<Player>().Damage(damageDealt, goAttacker.transform.position);
-			else if(goDefender.GetComponent<Enemy>() as Enemy) goDefender.GetComponent<Enemy>().Damage(damageDealt, goAttacker.transform.position);
+			if(goDefender.GetComponent<Player>()) goDefender.GetComponent<Player>().Damage(damageDealt, goAttacker.transform.position);
+			else if(goDefender.GetComponent<Enemy>()) goDefender.GetComponent<Enemy>().Damage(damageDealt, goAttacker.transform.position);
 		}
 		else {
-			if(goDefender.GetComponent<Player>() as Player) goDefender.GetComponent<Player>().AttackOffset(goAttacker.transform.position);
-			else if(goDefender.GetComponent<Enemy>() as Enemy) goDefender.GetComponent<Enemy>().AttackOffset(goAttacker.transform.position);
+			if(goDefender.GetComponent<Player>()) goDefender.GetComponent<Player>().AttackOffset(goAttacker.transform.position);
+			else if(goDefender.GetComponent<Enemy>()) goDefender.GetComponent<Enemy>().AttackOffset(goAttacker.transform.position);
 		}
 
-		if(goAttacker.GetComponent<Player>() as Player) goAttacker.GetComponent<Player>().Damage(damageDealt, goDefender.transform.position);
-		else if(goAttacker.GetComponent<Enemy>() as Enemy) {
+		if(goAttacker.GetComponent<Player>()) goAttacker.GetComponent<Player>().Damage(damageDealt, goDefender.transform.position);
+		else if(goAttacker.GetComponent<Enemy>()) {
 			goAttacker.GetComponent<Enemy>().Damage(damageDealt, goDefender.transform.position);
 			goAttacker.GetComponent<Enemy>().turnProcessed = true;
 		}
@@ -305,7 +305,7 @@ public class StepHandler : MonoBehaviour {
 			endScore = (int)(endScore*2.5f);
 			endText = "The betrayer king is dead!";
 			endAdds = "(Score * Turn Bonus * King Bonus)";
-			(script.character.Player.GetComponent<Player>() as Player).crown.SetActive(true);
+			script.character.Player.GetComponent<Player>().crown.SetActive(true);
 		}
 		else {
 			endText = "You have failed in your task...";
@@ -345,7 +345,7 @@ public class StepHandler : MonoBehaviour {
 			GUI.DrawTexture(new Rect(cpos.x-55, Screen.height-cpos.y-184+30,  107, 276), hero, ScaleMode.ScaleAndCrop);
 		}
 		
-		int health = ((Player)character.Player.GetComponent(typeof(Player))).stat.statHealth;
+		int health = character.Player.GetComponent<Player>().stat.statHealth;
 		for(int i = 0; i < 5; i++)
 			if(i < health) GUI.DrawTexture(new Rect(Screen.width/2-150 + i*59, 0, 54, 54), GUI_health, ScaleMode.ScaleAndCrop);
 			else GUI.DrawTexture(new Rect(Screen.width/2-150 + i*59, 0, 54, 54), GUI_health_lost, ScaleMode.ScaleAndCrop);

@@ -8,7 +8,7 @@ public class menuLightMover : MonoBehaviour {
 	private float randomPerlin;
 	
 	public virtual void Start () {
-		lightSource = (Light)GetComponent(typeof(Light));
+		lightSource = GetComponent<Light>();
 		baseIntensity = lightSource.intensity;
 		baseRange = lightSource.range;
 		

@@ -10,7 +10,7 @@ public class MenuController : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.Space))
 		{
 			newGameScript.SetActive(true);
-			((NewGameController)newGameScript.GetComponent(typeof(NewGameController))).NewGame();
+			newGameScript.GetComponent<NewGameController>().NewGame();
 			gameObject.SetActive(false);
 		}
 	}

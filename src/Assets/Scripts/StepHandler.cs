@@ -64,8 +64,7 @@ public class StepHandler : MonoBehaviour {
 		int max = @ref.LevelSize_x/2;
 		for(int x = 0; x < @ref.LevelSize_x; x++) {
 			for(int z = 0; z < @ref.LevelSize_z; z++) {
-				GameObject newTile = null;
-				newTile = (GameObject)Object.Instantiate(@ref.FloorTile, new Vector3(x-max, 0, z-max), Quaternion.identity);
+				GameObject newTile = (GameObject)Object.Instantiate(@ref.FloorTile, new Vector3(x-max, 0, z-max), Quaternion.identity);
 				newTile.transform.parent = transform;
 				newTile.transform.Rotate(Vector3.up * 90 * Random.Range(0,5));
 
@@ -104,7 +103,6 @@ public class StepHandler : MonoBehaviour {
 		}
 
 		//Place stairs down
-		GameObject stairsDown = null;
 		while(true)
 		{
 			ri = Random.Range(0, @ref.FreeFloorTiles.Count);
@@ -113,7 +111,7 @@ public class StepHandler : MonoBehaviour {
 			}
 		}
 		
-		stairsDown = (GameObject)Object.Instantiate(@ref.StairsDown, @ref.FreeFloorTiles[ri].transform.position, Quaternion.identity);
+		GameObject stairsDown = (GameObject)Object.Instantiate(@ref.StairsDown, @ref.FreeFloorTiles[ri].transform.position, Quaternion.identity);
 		@ref.GeneratedTiles.Add(stairsDown);
 		
 		@ref.FreeFloorTiles[ri].transform.position = new Vector3(@ref.FreeFloorTiles[ri].transform.position.x, -99999, @ref.FreeFloorTiles[ri].transform.position.z);
@@ -128,24 +126,21 @@ public class StepHandler : MonoBehaviour {
 		int enemyAmount = @ref.Level;
 		for(int i = 0; i < enemyAmount; i++)
 		{
-			GameObject newEnemy = null;
 			ri = Random.Range(0, @ref.FreeFloorTiles.Count);
-			newEnemy = (GameObject)Object.Instantiate(@ref.Enemy, @ref.FreeFloorTiles[ri].transform.position, Quaternion.identity);
+			GameObject newEnemy = (GameObject)Object.Instantiate(@ref.Enemy, @ref.FreeFloorTiles[ri].transform.position, Quaternion.identity);
 			character.Enemies.Add(newEnemy);
 			@ref.FreeFloorTiles.RemoveAt(ri);
 		}
 
 		if(@ref.Level == @ref.FinalLevel) {
-			GameObject king = null;
-			king = (GameObject)Object.Instantiate(@ref.EnemyKing, new Vector3(0,0,0), Quaternion.identity);
+			GameObject king = (GameObject)Object.Instantiate(@ref.EnemyKing, new Vector3(0,0,0), Quaternion.identity);
 			character.Enemies.Add(king);
 
-			GameObject throne = null;
-			throne = (GameObject)Object.Instantiate(@ref.Throne, new Vector3(0,0,0), Quaternion.identity);
+			GameObject throne = (GameObject)Object.Instantiate(@ref.Throne, new Vector3(0,0,0), Quaternion.identity);
 			throne.GetComponent<ThroneController>().king = king;
 
 			//destroy stairs and replace with floor
-			GameObject ftile = (GameObject)Object.Instantiate(@ref.FloorTile, stairsDown.transform.position, Quaternion.identity);
+			Object.Instantiate(@ref.FloorTile, stairsDown.transform.position, Quaternion.identity);
 			Object.Destroy(stairsDown);
 		}
 

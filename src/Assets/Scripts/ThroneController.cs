@@ -8,8 +8,7 @@ public class ThroneController : MonoBehaviour {
 	public virtual void Update () {
 		//shoot ray
 		if(GameEnded == false) {
-			RaycastHit[] hits = null;
-			hits = Physics.RaycastAll(transform.position + new Vector3(0,5,0), -Vector3.up, 100.0f);
+			RaycastHit[] hits = Physics.RaycastAll(transform.position + new Vector3(0,5,0), -Vector3.up, 100.0f);
 			foreach(RaycastHit hit in hits) {
 				if(hit.transform.tag == "Player") {
 					if(king == null) {

@@ -28,7 +28,7 @@ public class StepHandler : MonoBehaviour {
 	public virtual void Update () {
 		//Step
 		if(StepTimer < Time.time && script.@ref.Turn != 0) {
-			Step(new Vector2(0,0));
+			Step(Vector2.zero);
 			StepTimer = Time.time + .5f;
 		}
 		
@@ -133,10 +133,10 @@ public class StepHandler : MonoBehaviour {
 		}
 
 		if(@ref.Level == @ref.FinalLevel) {
-			GameObject king = (GameObject)Object.Instantiate(@ref.EnemyKing, new Vector3(0,0,0), Quaternion.identity);
+			GameObject king = (GameObject)Object.Instantiate(@ref.EnemyKing, Vector3.zero, Quaternion.identity);
 			character.Enemies.Add(king);
 
-			GameObject throne = (GameObject)Object.Instantiate(@ref.Throne, new Vector3(0,0,0), Quaternion.identity);
+			GameObject throne = (GameObject)Object.Instantiate(@ref.Throne, Vector3.zero, Quaternion.identity);
 			throne.GetComponent<ThroneController>().king = king;
 
 			//destroy stairs and replace with floor
@@ -155,7 +155,7 @@ public class StepHandler : MonoBehaviour {
 		script.@ref.TurnTotal ++;
 		
 		//Interpret Step
-		if(direction != new Vector2(0,0))
+		if(direction != Vector2.zero)
 		{
 			Vector3 oldPos = script.character.Player.transform.position;
 			script.ProcessStep(script.character.Player, new Vector3(oldPos.x + direction.x, 0, oldPos.z + direction.y));

@@ -241,15 +241,15 @@ public class StepHandler : MonoBehaviour {
 		{
 			attacker 				= player.stat;
 			defender 				= enemy.stat;
-			goAttacker 				= enemy.gameObject;
-			goDefender 				= player.gameObject;
+			goAttacker 				= player.gameObject;
+			goDefender 				= enemy.gameObject;
 		}
 		else
 		{
 			attacker 				= enemy.stat;
 			defender 				= player.stat;
-			goAttacker 				= player.gameObject;
-			goDefender 				= enemy.gameObject;
+			goAttacker 				= enemy.gameObject;
+			goDefender 				= player.gameObject;
 		}
 		
 		int damageDealt = 0;	//1 - neutral, 2 - weak, 9999 - strong
@@ -271,18 +271,18 @@ public class StepHandler : MonoBehaviour {
 			damageDealt = 2;
 		
 		if(damageDealt == 1) {
-			if(goDefender.GetComponent<Player>()) goDefender.GetComponent<Player>().Damage(damageDealt, goAttacker.transform.position);
-			else if(goDefender.GetComponent<Enemy>()) goDefender.GetComponent<Enemy>().Damage(damageDealt, goAttacker.transform.position);
+			if(goAttacker.GetComponent<Player>()) goAttacker.GetComponent<Player>().Damage(damageDealt, goDefender.transform.position);
+			else if(goAttacker.GetComponent<Enemy>()) goAttacker.GetComponent<Enemy>().Damage(damageDealt, goDefender.transform.position);
 		}
 		else {
-			if(goDefender.GetComponent<Player>()) goDefender.GetComponent<Player>().AttackOffset(goAttacker.transform.position);
-			else if(goDefender.GetComponent<Enemy>()) goDefender.GetComponent<Enemy>().AttackOffset(goAttacker.transform.position);
+			if(goAttacker.GetComponent<Player>()) goAttacker.GetComponent<Player>().AttackOffset(goDefender.transform.position);
+			else if(goAttacker.GetComponent<Enemy>()) goAttacker.GetComponent<Enemy>().AttackOffset(goDefender.transform.position);
 		}
 
-		if(goAttacker.GetComponent<Player>()) goAttacker.GetComponent<Player>().Damage(damageDealt, goDefender.transform.position);
-		else if(goAttacker.GetComponent<Enemy>()) {
-			goAttacker.GetComponent<Enemy>().Damage(damageDealt, goDefender.transform.position);
-			goAttacker.GetComponent<Enemy>().turnProcessed = true;
+		if(goDefender.GetComponent<Player>()) goDefender.GetComponent<Player>().Damage(damageDealt, goAttacker.transform.position);
+		else if(goDefender.GetComponent<Enemy>()) {
+			goDefender.GetComponent<Enemy>().Damage(damageDealt, goAttacker.transform.position);
+			goDefender.GetComponent<Enemy>().turnProcessed = true;
 		}
 	}
 	

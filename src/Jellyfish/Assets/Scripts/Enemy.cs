@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public partial class Enemy : MonoBehaviour
+public class Enemy : MonoBehaviour
 {
 	public EnemyTypes enemyType;
 	

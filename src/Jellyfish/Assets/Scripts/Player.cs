@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public partial class Player : MonoBehaviour
+public class Player : MonoBehaviour
 {
     public Statistics stat;
 

@@ -54,7 +54,7 @@ namespace UnityEngine
 
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance)
 		{
-			Vector3 unit = direction * (1 / Vector3.Distance(direction, new Vector3(0, 0, 0)));
+			Vector3 unit = direction * (1 / Vector3.Distance(direction, Vector3.zero));
 			return Object.FindObjectsOfType<Collider>().Where(c => {
 				Vector3 p = c.transform.position - origin;
 				float along = Math.Clamp(p.x * unit.x + p.y * unit.y + p.z * unit.z, 0, distance);
